@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class FPSDisplay : MonoBehaviour
+{
+    float deltaTime = 0.0f;
+    void Awale()
+    {
+        Application.targetFrameRate = 60;
+    }
+    void Update()
+    {
+        if (Time.timeScale != 0)
+        {
+            deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+        }
+
+    }
+
+    void OnGUI()
+    {
+        int w = Screen.width, h = Screen.height;
+        GUIStyle style = new GUIStyle();
+
+        Rect rect = new Rect(0, 0, w, h * 2 / 100);
+        style.alignment = TextAnchor.UpperLeft;
+        style.fontSize = h * 2 / 50;
+        style.normal.textColor = new Color(0.0f, 0.0f, 0.0f, 1.0f);
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        string text = string.Format("{1:0.}", msec, fps);
+        GUI.Label(rect, text, style);
+    }
+}
