@@ -3,7 +3,7 @@ using UnityEngine;
 public class FPSDisplay : MonoBehaviour
 {
     float deltaTime = 0.0f;
-    void Awale()
+    void Awake()
     {
         Application.targetFrameRate = 60;
     }
