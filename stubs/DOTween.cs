@@ -144,7 +144,7 @@ namespace DG.Tweening
 			{
 				var a = get();
 				var b = end(a);
-				return p => set(a + (b - a) * p);
+				return p => set(p >= 1 ? b : a + (b - a) * p);
 			});
 	}
 
@@ -180,7 +180,7 @@ namespace DG.Tweening
 			DOTween.To(g, duration, () =>
 			{
 				var a = g.color;
-				return p => g.color = new Color(a.r + (to.r - a.r) * p, a.g + (to.g - a.g) * p, a.b + (to.b - a.b) * p, a.a + (to.a - a.a) * p);
+				return p => g.color = p >= 1 ? to : new Color(a.r + (to.r - a.r) * p, a.g + (to.g - a.g) * p, a.b + (to.b - a.b) * p, a.a + (to.a - a.a) * p);
 			});
 
 		public static void DOKill(this Transform t, bool complete)
