@@ -107,7 +107,7 @@ public static class Host
 			s += g.GetComponent<Collider2D>().enabled ? ", collider on" : ", collider off";
 		var audio = g.GetComponent<AudioSource>();
 		if (audio)
-			s += ", sound " + audio.clip?.name + " played " + audio.plays + " times" + (audio.mute ? ", muted" : "");
+			s += ", sound played " + audio.plays + " times" + (audio.clip ? ", clip " + audio.clip.name : "") + (audio.mute ? ", muted" : "");
 		var animator = g.GetComponent<Animator>();
 		if (animator)
 			s += ", animator triggers [" + string.Join(" ", animator.triggers) + "] bools [" + string.Join(" ", animator.bools.Select(p => p.Key + "=" + p.Value)) + "]";

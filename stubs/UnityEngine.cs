@@ -153,7 +153,6 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 
 		public Transform parent { get => parentTransform; set => SetParent(value); }
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public Transform FindChild(string name) => children.Find(c => c.name == name);
 		public void Rotate(Vector3 eulers) => eulerAngles += eulers;
@@ -296,14 +295,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool mute, isPlaying;
+		public bool mute;
 		public int plays;
 
-		public void Play()
-		{
-			isPlaying = true;
-			plays++;
-		}
+		public void Play() => plays++;
 	}
 
 	public class Animator : Behaviour
@@ -316,7 +311,7 @@ namespace UnityEngine
 
 	public enum KeyCode { Space, UpArrow, DownArrow, E, R, Escape }
 
-	public enum TouchPhase { Began, Ended }
+	public enum TouchPhase { Began }
 
 	public struct Touch
 	{

@@ -227,10 +227,10 @@ public class LevelTests
 		Assert.Equal("selectedLayer", Of<SpriteRenderer>("Circle2").sortingLayerName);
 		Assert.Equal("backLayer", Of<SpriteRenderer>("Circle1").sortingLayerName);
 		Run("send Level AddSpike", "send Level AddEdgeContainer", "send Level AddEdgeContainer");
-		var circle = Get("Circle2").transform;
-		var spike = Enumerable.Range(0, circle.childCount).Select(circle.GetChild).First(c => c.name == "Spike(Clone)");
+		var children = Get("Circle2").transform.GetComponentsInChildren<Transform>();
+		var spike = children.First(c => c.name == "Spike(Clone)");
 		Assert.Equal(Of<CircleContoller>("Circle2").color, spike.GetComponent<SpriteRenderer>().color);
-		var containers = Enumerable.Range(0, circle.childCount).Select(circle.GetChild).Where(c => c.name == "EdgeContainer(Clone)");
+		var containers = children.Where(c => c.name == "EdgeContainer(Clone)");
 		Assert.Equal(new[] { 270f, 180f }, containers.Select(c => c.eulerAngles.z));
 	}
 }
