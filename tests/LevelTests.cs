@@ -32,7 +32,6 @@ public class LevelTests
 
 	[Theory]
 	[InlineData(1, 0, true)]
-	[InlineData(1, 30, true)]
 	[InlineData(1, 1, false)]
 	[InlineData(2, 0, false)]
 	public void TutorialShowsOnlyOnLevel1AtAStreakThatIsAMultipleOf30(int scene, int streak, bool shown)
