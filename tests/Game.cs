@@ -18,7 +18,7 @@ static class Game
 			SPlayerPrefs.SetInt("levelsComplite", levelsComplite);
 		if (row > 0)
 			SPlayerPrefs.SetInt("Row", row);
-		GameParams.showAbaut = firstVisit;
+		GameParams.showAbout = firstVisit;
 		GameParams.currentRow = 0;
 		GameParams.lasttimeAdvShown = 0;
 		Social.localUser.authenticated = false;

@@ -118,7 +118,7 @@ public class MenuTests
 		Start(levelsComplite: 0, row: 9);
 		PlayGamesPlatform.Instance.SavedGame.saves["save"] = Encoding.UTF8.GetBytes("1;7");
 		Run("wait 0.2");
-		Assert.True(GameParams.loginIn);
+		Assert.True(GameParams.loggedIn);
 		Assert.Equal(1, SPlayerPrefs.GetInt("levelsComplite", 0));
 		Assert.Equal(9, SPlayerPrefs.GetInt("Row", 0));
 		Assert.Equal(1, MenuScipts.instance.levelsComplite);

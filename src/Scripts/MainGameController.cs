@@ -31,7 +31,7 @@ public class MainGameController : MonoBehaviour
 		PlayGamesPlatform.Activate();
 		Social.localUser.Authenticate((bool success) =>
 		{
-			GameParams.loginIn = success;
+			GameParams.loggedIn = success;
 			if (success)
 			{
 				PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution(saveName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (SavedGameRequestStatus status, ISavedGameMetadata game) =>

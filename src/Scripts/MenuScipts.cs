@@ -7,8 +7,8 @@ public static class GameParams
 {
 	public static int currentRow;
 	public static float lasttimeAdvShown;
-	public static bool loginIn;
-	public static bool showAbaut=true;
+	public static bool loggedIn;
+	public static bool showAbout=true;
 
 }
 
@@ -109,7 +109,7 @@ public class MenuScipts: MonoBehaviour
 
 	public void ShowAbout()
 	{
-			GameParams.showAbaut = false;
+			GameParams.showAbout = false;
 			emptyEdge.gameObject.SetActive(false);
 			edge.gameObject.SetActive(true);
 			rotationSpeed = 0;
@@ -137,7 +137,7 @@ public class MenuScipts: MonoBehaviour
 			MainGameController.instance.playMusic = status;
 		}
 		
-		if(!GameParams.showAbaut)
+		if(!GameParams.showAbout)
 		{
 			emptyEdge.gameObject.SetActive(true);
 			edge.gameObject.SetActive(false);

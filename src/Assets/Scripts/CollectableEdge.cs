@@ -5,18 +5,18 @@ public class CollectableEdge : MonoBehaviour
 {
     public Transform parent;
     public Collider2D colCol;
-    private LevelController levelConroller;
+    private LevelController levelController;
     public SpriteRenderer sprite;
 
 	private void Awake()
 	{
-        levelConroller = GetComponentInParent<LevelController>();
+        levelController = GetComponentInParent<LevelController>();
 	}
 	private void OnTriggerEnter2D(Collider2D other)
     {
-        if(other == levelConroller.player.playerCollider)
+        if(other == levelController.player.playerCollider)
         {
-            levelConroller.edgeCount++;
+            levelController.edgeCount++;
             ObjectCollect();
         }
     }
@@ -35,13 +35,13 @@ public class CollectableEdge : MonoBehaviour
 
         transform.DOLocalMove(Vector3.zero, 1f);
         transform.localScale = new Vector3(0.5f,0.5f,1f);
-        if(levelConroller.edgeCount != 4)
+        if(levelController.edgeCount != 4)
         {
             transform.DOLocalRotate(Vector3.zero, 1f);
         }
         else
         {
-            transform.DOLocalRotate(Vector3.zero, 1f).OnStart(levelConroller.LevelComplite);
+            transform.DOLocalRotate(Vector3.zero, 1f).OnStart(levelController.LevelComplite);
         }
     }
 }

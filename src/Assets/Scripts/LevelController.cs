@@ -11,7 +11,7 @@ public class LevelController : MonoBehaviour {
     public AudioClip StartLevelSound;
     public AudioClip EndLevelSound;
     public Transform[] EdgesLevelContainers = new Transform[4];
-	private float lastTimeSwtich;
+	private float lastTimeSwitch;
 	private bool levelStartAnimationPlay = true;
 	private bool layerCanBeSwitched = true;
     public GameObject Spike;
@@ -34,7 +34,7 @@ public class LevelController : MonoBehaviour {
     public Image tutor;
     private RectTransform streak;
     private int selectedLayerOnStart;
-    private bool previusActionWasUp;
+    private bool previousActionWasUp;
     private Vector2 startPlayerPosition;
 
     public int selectedLayer
@@ -160,7 +160,7 @@ public class LevelController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		if (Time.time - lastTimeSwtich > 0.5f)
+		if (Time.time - lastTimeSwitch > 0.5f)
 		{
 			layerCanBeSwitched = true;
 		}
@@ -194,7 +194,7 @@ public class LevelController : MonoBehaviour {
 			}
             selectedTransform.gameObject.layer = 9;
 		}
-        UnfreezPlayer();
+        UnfreezePlayer();
 	}
 
 	public void SetLayerBehind(CircleContoller layer)
@@ -209,7 +209,7 @@ public class LevelController : MonoBehaviour {
         }
 	}
 
-	public void SetLayerForhead(CircleContoller layer)
+	public void SetLayerForehead(CircleContoller layer)
 	{
         layer.position = 2;
 		var foreheadTransforms = layer.GetComponentsInChildren<Transform>();
@@ -223,30 +223,30 @@ public class LevelController : MonoBehaviour {
 
 	void FreezePlayer ()
 	{
-		SetLayerNotInerectable (circles [selectedLayer], 1);
+		SetLayerNotInteractable (circles [selectedLayer], 1);
 	}
 
-	void UnfreezPlayer ()
+	void UnfreezePlayer ()
 	{
 	}
 
-	public void SetLayerNotInerectable (CircleContoller layer, int index)
+	public void SetLayerNotInteractable (CircleContoller layer, int index)
 	{
-		var notInerectableTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var notInerectableTransform in notInerectableTransforms) {
-			notInerectableTransform.gameObject.layer = 13;
-			if (notInerectableTransform.GetComponent<SpriteRenderer>()) {
+		var notInteractableTransforms = layer.GetComponentsInChildren<Transform>();
+		foreach (var notInteractableTransform in notInteractableTransforms) {
+			notInteractableTransform.gameObject.layer = 13;
+			if (notInteractableTransform.GetComponent<SpriteRenderer>()) {
 				if (index == 0)
 				{
-					notInerectableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "backLayer";
+					notInteractableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "backLayer";
 				}
 				if (index == 1)
 				{
-					notInerectableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "selectedLayer";
+					notInteractableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "selectedLayer";
 				}
 				if (index == 2)
 				{
-					notInerectableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "foreheadLayer";
+					notInteractableTransform.GetComponent<SpriteRenderer>().sortingLayerName = "foreheadLayer";
 				}
 			}
 		}
@@ -403,7 +403,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayers(CircleContoller selectCircle , CircleContoller behindCircle)
 	{
-        if (previusActionWasUp)
+        if (previousActionWasUp)
         {
             selectCircle.transform.DOLocalMove(new Vector3(0, 0, 0), .2f).OnStart(FreezePlayer).OnComplete(() =>
             {
@@ -422,14 +422,14 @@ public class LevelController : MonoBehaviour {
             });
             mySequenceBackDown.OnStart(() =>
             {
-                SetLayerNotInerectable(behindCircle, 0);
+                SetLayerNotInteractable(behindCircle, 0);
             });
         }
         else
         {
             behindCircle.transform.DOLocalMove(new Vector3(0, 0, 9.74f), .2f).OnStart(() =>
             {
-                SetLayerNotInerectable(behindCircle, 0);
+                SetLayerNotInteractable(behindCircle, 0);
             }).OnComplete(() =>
             {
                 SetLayerBehind(behindCircle);
@@ -448,7 +448,7 @@ public class LevelController : MonoBehaviour {
             });
             mySequenceSelectDown.OnStart(() =>
             {
-                SetLayerNotInerectable(selectCircle, 1);
+                SetLayerNotInteractable(selectCircle, 1);
             });
         }
 	}
@@ -462,7 +462,7 @@ public class LevelController : MonoBehaviour {
 		if (behindCircle.position != 2) {
 			behindCircle.transform.DOLocalMove (new Vector3 (0, 0, 9.74f), .2f).OnStart (()=>
 			{
-				SetLayerNotInerectable(behindCircle,0);
+				SetLayerNotInteractable(behindCircle,0);
 			}).OnComplete (()=>
 			{
 				SetLayerBehind(behindCircle);
@@ -480,29 +480,29 @@ public class LevelController : MonoBehaviour {
 			});
 			mySequenceSelectDown.OnStart (()=>
 			{
-				SetLayerNotInerectable(behindCircle,0);
+				SetLayerNotInteractable(behindCircle,0);
 			});
 		}
 		if (foreheadCircle.position != 0) {
 			foreheadCircle.transform.DOLocalMove (new Vector3 (0, 0, -3.6f), .2f).OnStart (()=>
 				{
-					SetLayerNotInerectable(foreheadCircle,2);
+					SetLayerNotInteractable(foreheadCircle,2);
 				}).OnComplete (()=>
 					{
-						SetLayerForhead(foreheadCircle);
+						SetLayerForehead(foreheadCircle);
 					});
 		} else {
-			Sequence mySequenceForheadDown = DOTween.Sequence ();
-			mySequenceForheadDown.Append (foreheadCircle.transform.DOLocalMove (new Vector3 (0, 0, 30f), .1f));
-			mySequenceForheadDown.Append (foreheadCircle.transform.DOLocalMove (new Vector3 (0, 0, -3.6f), .1f));
-			mySequenceForheadDown.InsertCallback (.1f,()=> {
+			Sequence mySequenceForeheadDown = DOTween.Sequence ();
+			mySequenceForeheadDown.Append (foreheadCircle.transform.DOLocalMove (new Vector3 (0, 0, 30f), .1f));
+			mySequenceForeheadDown.Append (foreheadCircle.transform.DOLocalMove (new Vector3 (0, 0, -3.6f), .1f));
+			mySequenceForeheadDown.InsertCallback (.1f,()=> {
 				foreheadCircle.transform.localPosition = new Vector3(0,0,-9f);
-				SetLayerNotInerectable(foreheadCircle,2);
-				SetLayerForhead(foreheadCircle);
+				SetLayerNotInteractable(foreheadCircle,2);
+				SetLayerForehead(foreheadCircle);
 			});
-			mySequenceForheadDown.OnStart (()=>
+			mySequenceForeheadDown.OnStart (()=>
 			{
-				SetLayerForhead(foreheadCircle);
+				SetLayerForehead(foreheadCircle);
 			});
 		}
 	}
@@ -514,8 +514,8 @@ public class LevelController : MonoBehaviour {
         {
          	GetComponent<AudioSource> ().clip = changeDownAudio;
 			GetComponent<AudioSource> ().Play ();
-			 previusActionWasUp = false;
-                lastTimeSwtich = Time.time;
+			 previousActionWasUp = false;
+                lastTimeSwitch = Time.time;
                 layerCanBeSwitched = false;
                 if (selectedLayer != circles.Length - 1)
                 {
@@ -535,8 +535,8 @@ public class LevelController : MonoBehaviour {
         {
         	GetComponent<AudioSource> ().clip = changeUpAudio;
 			GetComponent<AudioSource> ().Play ();
-			 previusActionWasUp = true;
-            lastTimeSwtich = Time.time;
+			 previousActionWasUp = true;
+            lastTimeSwitch = Time.time;
             layerCanBeSwitched = false;
             if (selectedLayer != 0)
             {
@@ -613,40 +613,40 @@ public class LevelController : MonoBehaviour {
         {
             if (index == circles.Length - 1)
             {
-                SelecLayersNoScale(circles[index], circles[index - 1], circles[0]);
+                SelectLayersNoScale(circles[index], circles[index - 1], circles[0]);
             }
             else if (index == 0)
             {
-                SelecLayersNoScale(circles[0], circles[circles.Length - 1], circles[1]);
+                SelectLayersNoScale(circles[0], circles[circles.Length - 1], circles[1]);
             }
             else
             {
-                SelecLayersNoScale(circles[index], circles[index - 1], circles[index + 1]);
+                SelectLayersNoScale(circles[index], circles[index - 1], circles[index + 1]);
             }
         }
         else
         {
             if (index == 1)
             {
-                SelecLayersNoScale(circles[1], circles[0], null);
+                SelectLayersNoScale(circles[1], circles[0], null);
             }
             else
             {
-                SelecLayersNoScale(circles[0], circles[1], null);
+                SelectLayersNoScale(circles[0], circles[1], null);
             }
         }
     }
 
-    void SelecLayersNoScale(CircleContoller circle1 , CircleContoller circle2 , CircleContoller circle3)
+    void SelectLayersNoScale(CircleContoller circle1 , CircleContoller circle2 , CircleContoller circle3)
     {
-        SetLayerNotInerectable(circle1, 1);
+        SetLayerNotInteractable(circle1, 1);
         SetLayerSelect(circle1);
-        SetLayerNotInerectable(circle2, 0);
+        SetLayerNotInteractable(circle2, 0);
         SetLayerBehind(circle2);
         if (circle3 != null)
         {
-            SetLayerNotInerectable(circle3, 2);
-            SetLayerForhead(circle3);
+            SetLayerNotInteractable(circle3, 2);
+            SetLayerForehead(circle3);
         }
     }
 
@@ -654,29 +654,29 @@ public class LevelController : MonoBehaviour {
 	{
 		if (circles.Length == 3) {
 			if (index == circles.Length - 1) {
-				SelecLayersInEditor(circles[index], circles[index - 1],circles[0]);
+				SelectLayersInEditor(circles[index], circles[index - 1],circles[0]);
 			} else if (index == 0) {
-				SelecLayersInEditor(circles [0], circles[circles.Length - 1],circles[1]);
+				SelectLayersInEditor(circles [0], circles[circles.Length - 1],circles[1]);
 			} else {
-				SelecLayersInEditor(circles[index], circles[index - 1],circles[index + 1]);
+				SelectLayersInEditor(circles[index], circles[index - 1],circles[index + 1]);
 			}
 		} else {
 			if (index == 1) {
-				SelecLayersInEditor (circles [1], circles [0], null);
+				SelectLayersInEditor (circles [1], circles [0], null);
 			} else {
-				SelecLayersInEditor (circles [0], circles [1], null);
+				SelectLayersInEditor (circles [0], circles [1], null);
 			}
 		}	
 	}
 
-	public void SelecLayersInEditor(CircleContoller circle1 , CircleContoller circle2 , CircleContoller circle3)
+	public void SelectLayersInEditor(CircleContoller circle1 , CircleContoller circle2 , CircleContoller circle3)
 	{
 		circle1.transform.localPosition = Vector3.zero;
 		circle2.transform.localPosition = new Vector3(0,0,9.74f);
 		SetLayerSelectEd(circle1.transform);
 		SetLayerBehindEd(circle2.transform);
 		if (circle3 != null) {
-			SetLayerForheadEd(circle3.transform);
+			SetLayerForeheadEd(circle3.transform);
 			circle3.transform.localPosition = new Vector3(0,0,-3.6f);
 		}
 	}
@@ -764,7 +764,7 @@ public class LevelController : MonoBehaviour {
 		}
 	}
 
-	public void SetLayerForheadEd(Transform layer)
+	public void SetLayerForeheadEd(Transform layer)
 	{
 		var foreheadTransforms = layer.GetComponentsInChildren<Transform>();
 		foreach (var foreheadTransform in foreheadTransforms) {
