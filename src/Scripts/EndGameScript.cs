@@ -21,8 +21,7 @@ public class EndGameScript : MonoBehaviour {
 		s.SetLoops(-1);
 
 		winLabel.DOAnchorPos (new Vector2 (0, 130), 1f).OnComplete (() => {
-            Text label = rowLabel.GetComponent<Text>();
-            label.text += " " + GameParams.currentRow;
+            rowLabel.GetComponent<Text>().text += " " + GameParams.currentRow;
             rowLabel.DOAnchorPos(new Vector2(0, 25), 0.5f);
             againLabel.DOAnchorPos(new Vector2(0, -130),0.5f).OnComplete(() =>
             {

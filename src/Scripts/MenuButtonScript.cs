@@ -26,7 +26,7 @@ public class MenuButtonScript : MonoBehaviour {
 	public void UpdateButton()
 	{
 		int levelNumber = int.Parse(this.name);
-		int actNumber = int.Parse(transform.parent.name.Remove(0,6).ToString());
+		int actNumber = int.Parse(transform.parent.name.Remove(0,6));
 		if (actNumber == 1) 
 		{
 			if(levelNumber <= menuScript.levelsComplite+1)

@@ -114,8 +114,7 @@ public class MenuScipts: MonoBehaviour
 			edge.gameObject.SetActive(true);
 			rotationSpeed = 0;
 			Colletcables.GetChild(0).eulerAngles = Vector3.zero;
-			Text[] texts =  edge.GetComponentsInChildren<Text>();
-			foreach(Text t in texts)
+			foreach(Text t in edge.GetComponentsInChildren<Text>())
 			{
 				t.DOColor(new Color(Color.white.r,Color.white.g,Color.white.b,0),1).OnComplete(PlaceEdge).SetDelay(1f);
 			}
@@ -133,8 +132,7 @@ public class MenuScipts: MonoBehaviour
 		
 		if(PlayerPrefs.HasKey("Sound"))
 		{
-			bool status = PlayerPrefs.GetInt("Sound") == 1;
-			MainGameController.instance.playMusic = status;
+			MainGameController.instance.playMusic = PlayerPrefs.GetInt("Sound") == 1;
 		}
 		
 		if(!GameParams.showAbout)
@@ -199,7 +197,7 @@ public class MenuScipts: MonoBehaviour
 		DownButton.gameObject.SetActive(false);
 		
 		int ButtonNumber = int.Parse (button.name);
-		int actNumber = int.Parse (button.parent.name.Remove (0, 6).ToString ());
+		int actNumber = int.Parse (button.parent.name.Remove (0, 6));
 		if (actNumber == 1) 
 		{
 			
@@ -308,7 +306,7 @@ public class MenuScipts: MonoBehaviour
 	
 	public void PlayButtonPress()
 	{
-		DG.Tweening.DOTween.KillAll(false);
+		DOTween.KillAll(false);
 		CloseSettings();
 		Colletcables.GetComponent<Animator> ().SetTrigger ("Destroy");
 		selectedTab = 1;
@@ -347,7 +345,7 @@ public class MenuScipts: MonoBehaviour
 	public void BackToTitle()
 	{
 
-		DG.Tweening.DOTween.KillAll(false);
+		DOTween.KillAll(false);
 		Sequence s = DOTween.Sequence ();
         s.Append (Colletcables.DOLocalMoveZ (50,4));
         s.Append (Colletcables.DOLocalMoveZ (-50,4));

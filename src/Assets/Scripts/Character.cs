@@ -56,9 +56,7 @@ public class Character : MonoBehaviour
 
         foreach (var item in Input.touches)
         {
-            int id = item.fingerId;
-
-            if (!EventSystem.current.IsPointerOverGameObject(id))
+            if (!EventSystem.current.IsPointerOverGameObject(item.fingerId))
             {
                 if (item.phase == TouchPhase.Began)
                 {

@@ -19,8 +19,7 @@ public class CircleContoller : MonoBehaviour
     {
         color.a = 1;
 
-        Transform[] children = GetComponentsInChildren<Transform>();
-        foreach (var item in children)
+        foreach (var item in GetComponentsInChildren<Transform>())
         {
             if (item.GetComponent<SpriteRenderer>())
             {

@@ -31,7 +31,7 @@ public class CollectableEdge : MonoBehaviour
     {
         transform.SetParent(parent);
         sprite.sortingLayerName = "Player";
-        transform.gameObject.layer = parent.gameObject.layer;
+        gameObject.layer = parent.gameObject.layer;
 
         transform.DOLocalMove(Vector3.zero, 1f);
         transform.localScale = new Vector3(0.5f,0.5f,1f);

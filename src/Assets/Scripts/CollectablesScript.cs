@@ -21,7 +21,7 @@ public class CollectablesScript : MonoBehaviour
         startPosition = transform.localPosition.z;
         transform.DOLocalMoveZ(0,2.5f).OnComplete(() =>
         {
-            DG.Tweening.Sequence s = DOTween.Sequence();
+            Sequence s = DOTween.Sequence();
             s.Append(transform.DOLocalMoveZ(2, 4));
             s.Append(transform.DOLocalMoveZ(0, 4));
             s.SetLoops(-1);

@@ -127,7 +127,7 @@ public class LevelController : MonoBehaviour {
 	{
 		for (int i = 0; i < 4; i++)
 		{
-			EdgesCollectables [i].transform.gameObject.layer = EdgesLevelContainers [i].gameObject.layer;
+			EdgesCollectables [i].gameObject.layer = EdgesLevelContainers [i].gameObject.layer;
 			EdgesCollectables [i].transform.SetParent (EdgesLevelContainers [i]);
 			EdgesCollectables [i].transform.DOLocalMove (Vector3.zero, 1);
 			if (i == 0)
@@ -186,8 +186,7 @@ public class LevelController : MonoBehaviour {
 	public void SetLayerSelect(CircleContoller layer)
 	{
 		layer.position = 1;
-		var selectedTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var selectedTransform in selectedTransforms) {
+		foreach (var selectedTransform in layer.GetComponentsInChildren<Transform>()) {
             if (selectedTransform.GetComponent<Collider2D>())
 			{
                 selectedTransform.GetComponent<Collider2D>().enabled = true;
@@ -200,8 +199,7 @@ public class LevelController : MonoBehaviour {
 	public void SetLayerBehind(CircleContoller layer)
 	{
         layer.position = 0;
-		var behindTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var behindTransform in behindTransforms) {
+		foreach (var behindTransform in layer.GetComponentsInChildren<Transform>()) {
 			if (behindTransform.GetComponent<Collider2D>()) {
 				behindTransform.GetComponent<Collider2D> ().enabled = false;
 			}
@@ -212,8 +210,7 @@ public class LevelController : MonoBehaviour {
 	public void SetLayerForehead(CircleContoller layer)
 	{
         layer.position = 2;
-		var foreheadTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var foreheadTransform in foreheadTransforms) {
+		foreach (var foreheadTransform in layer.GetComponentsInChildren<Transform>()) {
 			if (foreheadTransform.GetComponent<Collider2D>()) {
 				foreheadTransform.GetComponent<Collider2D> ().enabled = false;
 			}
@@ -232,8 +229,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayerNotInteractable (CircleContoller layer, int index)
 	{
-		var notInteractableTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var notInteractableTransform in notInteractableTransforms) {
+		foreach (var notInteractableTransform in layer.GetComponentsInChildren<Transform>()) {
 			notInteractableTransform.gameObject.layer = 13;
 			if (notInteractableTransform.GetComponent<SpriteRenderer>()) {
 				if (index == 0)
@@ -708,7 +704,7 @@ public class LevelController : MonoBehaviour {
 		GameObject spike = Instantiate (Spike);
 		spike.transform.SetParent (circles [_selectedLayer].transform);
 		spike.transform.localPosition = new Vector3 (spike.transform.localPosition.x, spike.transform.localPosition.y, 0);
-		circles [_selectedLayer].GetComponent<CircleContoller> ().ApplyColor ();
+		circles [_selectedLayer].ApplyColor ();
 	}
 
 	public void AddSpikes()
@@ -716,7 +712,7 @@ public class LevelController : MonoBehaviour {
 		GameObject spike = Instantiate (Spikes);
 		spike.transform.SetParent (circles [_selectedLayer].transform);
 		spike.transform.localPosition = new Vector3 (spike.transform.localPosition.x, spike.transform.localPosition.y, 0);
-		circles [_selectedLayer].GetComponent<CircleContoller> ().ApplyColor ();
+		circles [_selectedLayer].ApplyColor ();
 	}
 
 	public void AddPlatform()
@@ -724,7 +720,7 @@ public class LevelController : MonoBehaviour {
 		GameObject platform = Instantiate (Platform);
 		platform.transform.SetParent (circles [_selectedLayer].transform);
 		platform.transform.localPosition = new Vector3 (platform.transform.localPosition.x, platform.transform.localPosition.y, 0);
-		circles [_selectedLayer].GetComponent<CircleContoller> ().ApplyColor ();
+		circles [_selectedLayer].ApplyColor ();
 	}
 
 	public void AddEdgeContainer()
@@ -738,8 +734,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayerSelectEd(Transform layer)
 	{
-		var selectedTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var selectedTransform in selectedTransforms) {
+		foreach (var selectedTransform in layer.GetComponentsInChildren<Transform>()) {
 			selectedTransform.gameObject.layer = 9;
 			if (selectedTransform.GetComponent<Collider2D> ()) {
 				selectedTransform.GetComponent<Collider2D> ().enabled = true;
@@ -752,8 +747,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayerBehindEd(Transform layer)
 	{
-		var behindTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var behindTransform in behindTransforms) {
+		foreach (var behindTransform in layer.GetComponentsInChildren<Transform>()) {
 			behindTransform.gameObject.layer = 10;
 			if (behindTransform.GetComponent<Collider2D> ()) {
 				behindTransform.GetComponent<Collider2D> ().enabled = false;
@@ -766,8 +760,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayerForeheadEd(Transform layer)
 	{
-		var foreheadTransforms = layer.GetComponentsInChildren<Transform>();
-		foreach (var foreheadTransform in foreheadTransforms) {
+		foreach (var foreheadTransform in layer.GetComponentsInChildren<Transform>()) {
 			foreheadTransform.gameObject.layer = 11;
 			if (foreheadTransform.GetComponent<Collider2D> ()) {
 				foreheadTransform.GetComponent<Collider2D> ().enabled = false;
