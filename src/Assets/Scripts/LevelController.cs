@@ -132,11 +132,11 @@ public class LevelController : MonoBehaviour {
 			EdgesCollectables [i].transform.DOLocalMove (Vector3.zero, 1);
 			if (i == 0)
 			{
-				EdgesCollectables [i].transform.DOLocalRotate (new Vector3 (0, 0, 0), 1).OnComplete (StartLevel);
+				EdgesCollectables [i].transform.DOLocalRotate (Vector3.zero, 1).OnComplete (StartLevel);
 			}
 			else
 			{
-				EdgesCollectables [i].transform.DOLocalRotate (new Vector3 (0, 0, 0), 1);
+				EdgesCollectables [i].transform.DOLocalRotate (Vector3.zero, 1);
 			}
 			EdgesCollectables [i].transform.localScale = new Vector3 (0.5f, 0.5f, 1);
 		}
@@ -401,7 +401,7 @@ public class LevelController : MonoBehaviour {
 	{
         if (previousActionWasUp)
         {
-            selectCircle.transform.DOLocalMove(new Vector3(0, 0, 0), .2f).OnStart(FreezePlayer).OnComplete(() =>
+            selectCircle.transform.DOLocalMove(Vector3.zero, .2f).OnStart(FreezePlayer).OnComplete(() =>
             {
                 SetLayerSelect(selectCircle);
             });
@@ -433,7 +433,7 @@ public class LevelController : MonoBehaviour {
             });
             Sequence mySequenceSelectDown = DOTween.Sequence();
             mySequenceSelectDown.Append(selectCircle.transform.DOLocalMove(new Vector3(0, 0, 30), .1f));
-            mySequenceSelectDown.Append(selectCircle.transform.DOLocalMove(new Vector3(0, 0, 0), .1f));
+            mySequenceSelectDown.Append(selectCircle.transform.DOLocalMove(Vector3.zero, .1f));
             mySequenceSelectDown.InsertCallback(.1f, () =>
             {
                 selectCircle.transform.localPosition = new Vector3(0, 0, -4);
@@ -451,7 +451,7 @@ public class LevelController : MonoBehaviour {
 
 	public void SetLayers(CircleContoller selectCircle , CircleContoller behindCircle , CircleContoller foreheadCircle)
 	{
-        selectCircle.transform.DOLocalMove(new Vector3(0,0,0), .2f).OnStart(FreezePlayer).OnComplete (()=>
+        selectCircle.transform.DOLocalMove(Vector3.zero, .2f).OnStart(FreezePlayer).OnComplete (()=>
 		{
 			SetLayerSelect(selectCircle);
 		});
